@@ -1,0 +1,35 @@
+using UnityEngine;
+using System.Collections;
+
+[RequireComponent(typeof(ParticleSystem))]
+public class CFX_AutoDestructShuriken : MonoBehaviour
+{
+	
+	public bool OnlyDeactivate;
+	
+	void OnEnable()
+	{
+		StartCoroutine("CheckIfAlive");
+	}
+	
+	IEnumerator CheckIfAlive ()
+	{
+		while(true) {
+			yield return new WaitForSeconds(0.5f);
+			if(!GetComponent<ParticleSystem>().IsAlive(true)) {
+				if (OnlyDeactivate) {
+					#if UNITY_EDITOR
+					if(!UnityEditor.EditorApplication.isPlaying) {
+						DestroyImmediate(this.gameObject);
+						break;
+					}
+					#endif
+					
+					this.gameObject.SetActive(false);
+				} else
+					Destroy(this.gameObject);
+				break;
+			}
+		}
+	}
+}
