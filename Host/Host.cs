@@ -297,10 +297,12 @@ public class Host
 		IceObstacle ice = pair.AddComponent<IceObstacle>();
 		ice.iceTop = IcePiece("IceTop", ice, new Vector3(1, 2, 1));
 		ice.iceBottom = IcePiece("IceBottom", ice, Vector3.one);
-		ice.iceTopMinY = ice.minOffsetY = 3.5f;
-		ice.iceTopMaxY = ice.maxOffsetY = 4.5f;
+		ice.iceTopMinY = 3.5f;
+		ice.minOffsetY = 4;
+		ice.iceTopMaxY = 4.5f;
+		ice.maxOffsetY = 5;
 		generator.iceObstaclePrefab = Engine.KeepOut(pair);
-		generator.smallObstaclePrefabs = new[] { Obstacle("SmallIce", 0), Obstacle("Icicle", 180) };
+		generator.smallObstaclePrefabs = new[] { Obstacle("SmallIce", 0, 1), Obstacle("Icicle", 180, 1) };
 		generator.startX = 30;
 		generator.minXOffset = 15;
 		generator.maxXOffset = 25;
@@ -311,7 +313,7 @@ public class Host
 
 		GameObject[] bonuses = { Item<Gift>("Gift", "Gift", effect).gameObject, BonusItem(global::Bonus.BonusType.Life, 25, effect),
 			BonusItem(global::Bonus.BonusType.Magnet, 5, effect), BonusItem(global::Bonus.BonusType.Shield, 5, effect) };
-		GameObject[] rocks = { Obstacle("Rock", 180), Obstacle("IceBlock", 0) };
+		GameObject[] rocks = { Obstacle("Rock", 180, 1.2f), Obstacle("IceBlock", 0, 1.2f) };
 		Texture[] textures = { new Texture { name = "Snow" }, new Texture { name = "Ice" }, new Texture { name = "Rock" } };
 		foreach (float x in new[] { 55f, 110f, 170f })
 		{
@@ -355,11 +357,11 @@ public class Host
 		return piece.transform;
 	}
 
-	static GameObject Obstacle(string name, float yaw)
+	static GameObject Obstacle(string name, float yaw, float height)
 	{
 		GameObject obstacle = Obj(name);
 		obstacle.transform.rotation = Quaternion.Euler(0, yaw, 0);
-		Box(obstacle, new Vector3(1, 2, 1), true, "Obstacle");
+		Box(obstacle, new Vector3(1, height, 1), true, "Obstacle");
 		return Engine.KeepOut(obstacle);
 	}
 

@@ -21,7 +21,7 @@ public class HUDFPS : MonoBehaviour
 	{
 		timeleft -= Time.deltaTime;
 		// Sums frame rates in game time, so a time scale of zero adds zero to the average.
-		accum += Time.timeScale/Time.deltaTime;
+		accum += Time.deltaTime > 0 ? Time.timeScale/Time.deltaTime : 0;
 		++frames;
 
 		// Interval ended - update GUI text and start new interval

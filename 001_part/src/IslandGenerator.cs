@@ -62,11 +62,13 @@ public class IslandGenerator : MonoBehaviour {
 					GameObject obstacle = Instantiate(obstaclePrefabs[randomObstacle], obstaclePoints[i].position, obstaclePrefabs[randomObstacle].transform.rotation) as GameObject;
 					obstacle.transform.rotation = Quaternion.Euler(0, obstaclePrefabs[randomObstacle].transform.eulerAngles.y, getItemZRotation(i, randomObstacle));
 					obstacle.transform.localScale = Vector3.one * Random.Range(minObstacleScale, maxObstacleScale);
+					items.Add(obstacle);
 					break;
 				case 2:
 //					instantiate bonus
 					int randomBonus = Random.Range(0, bonusPrefabs.Length);
 					GameObject bonus = Instantiate(bonusPrefabs[randomBonus], obstaclePoints[i].position + Vector3.up * bonusHeight, Quaternion.identity) as GameObject;
+					items.Add(bonus);
 					
 					break;
 			}
