@@ -61,13 +61,15 @@ public class GameTests
 	[Fact]
 	public void LevelLaysRecyclesAndClearsIslands()
 	{
-		for (int run = 0; run < 4; run++)
+		bool clearedAnObstacle = false;
+		for (int run = 0; run < 4 || !clearedAnObstacle && run < 20; run++)
 		{
 			Host host = Game();
 			float[] ice = Engine.Live().OfType<IceObstacle>().Select(i => i.iceTop.position.x).OrderBy(x => x).ToArray();
 			Assert.Equal(10, ice.Length);
 			Assert.Equal(30, ice[0], 3);
 			Assert.All(ice.Zip(ice.Skip(1)), p => Assert.InRange(p.Second - p.First, 15, 25));
+			Assert.All(Engine.Live().Where(c => c.name == "SmallIce(Clone)" || c.name == "Icicle(Clone)"), c => Assert.InRange(c.transform.position.x, 34, ice[9] + 25));
 			foreach (IslandGenerator island in Engine.Live().OfType<IslandGenerator>())
 			{
 				Assert.Single(island.GetComponentsInChildren<Renderer>().Select(r => r.material.mainTexture).Distinct());
@@ -76,17 +78,17 @@ public class GameTests
 				for (int i = 1; i < kinds.Length; i++)
 					Assert.False(kinds[i] + kinds[i - 1] >= 3, string.Join(",", kinds));
 			}
+			host.Do("tap");
+			Player.health = 100000;
+			IceObstacle pair = Engine.Live().OfType<IceObstacle>().OrderBy(i => i.iceTop.position.x).First();
+			IslandGenerator island1 = Engine.Live().OfType<IslandGenerator>().OrderBy(i => i.transform.position.x).First();
+			GameObject[] placed = Engine.Live().Where(c => c is Collider && c.transform.parent == null && c.transform.position.y <= 1 && Mathf.Abs(c.transform.position.x - 55) < 6).Select(c => c.gameObject).ToArray();
+			clearedAnObstacle |= placed.Any(g => g.tag == "Obstacle");
+			host.Do("wait 8");
+			Assert.True(pair.iceTop.position.x > 200);
+			Assert.False(island1);
+			Assert.All(placed, g => Assert.False(g));
 		}
-		Host last = Game();
-		last.Do("tap");
-		Player.health = 100000;
-		IceObstacle pair = Engine.Live().OfType<IceObstacle>().OrderBy(i => i.iceTop.position.x).First();
-		IslandGenerator island1 = Engine.Live().OfType<IslandGenerator>().OrderBy(i => i.transform.position.x).First();
-		GameObject[] placed = Engine.Live().Where(c => c is Collider && c.transform.parent == null && c.transform.position.y <= 1 && Mathf.Abs(c.transform.position.x - 55) < 6).Select(c => c.gameObject).ToArray();
-		last.Do("wait 8");
-		Assert.True(pair.iceTop.position.x > 200);
-		Assert.False(island1);
-		Assert.All(placed, g => Assert.False(g));
 	}
 
 	[Fact]
@@ -144,7 +146,7 @@ public class GameTests
 		Assert.Equal(65, Player.health);
 		Assert.Equal(1, Player.GetComponent<Renderer>().material.color.g);
 
-		Player.transform.position += Vector3.down * 0.4f;
+		Player.transform.position += Vector3.down * 0.7f;
 		host.Do("wait 0.1");
 		Assert.Equal(65, Player.health);
 		Engine.Find("Head").transform.localPosition = Vector3.down * 1.2f;

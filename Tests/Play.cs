@@ -7,9 +7,9 @@ using Xunit;
 /// <summary>Starts the Host as a player would, with saved settings set first.</summary>
 static class Play
 {
-	public static Host Menu(Action prefs = null, int width = 1280, int height = 720)
+	public static Host Menu(Action prefs = null)
 	{
-		Host host = new Host(width, height);
+		Host host = new Host();
 		prefs?.Invoke();
 		host.Start();
 		return host;

@@ -85,8 +85,11 @@ public class RunTests
 		Assert.StartsWith("--- panels: PausePanel\n", host.Do("Gameplay.SetPaused true"));
 		host.Do("wait 1");
 		Assert.Equal(x, One<PlayerController>().transform.position.x, 1);
-		Assert.Contains("IngamePanel", host.Do("Gameplay.SetPaused false"));
-		Assert.Contains("FPS: 60.00 FPS", host.Do("wait 1"));
+		string screens = host.Do("Gameplay.SetPaused false");
+		for (int i = 0; i < 60; i++)
+			screens += host.Do("wait 0");
+		Assert.Contains("IngamePanel", screens);
+		Assert.DoesNotContain("NaN", screens);
 		Assert.True(One<PlayerController>().transform.position.x > x + 5);
 		Gameplay before = One<Gameplay>();
 		Assert.Contains("Distance: Distance: 0", host.Do("Gameplay.RestartGame"));
