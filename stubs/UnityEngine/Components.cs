@@ -13,7 +13,7 @@ namespace UnityEngine
 		public Vector3 size = Vector3.one;
 		internal bool visible;
 		Material own;
-		public Material material { get => own ??= new Material(); set => own = value; }
+		public Material material => own ??= new Material();
 		public Bounds bounds => new Bounds(transform.position, Vector3.Scale(size, transform.localScale));
 	}
 
@@ -78,20 +78,18 @@ namespace UnityEngine
 
 	public class AudioSource : Component
 	{
-		public bool isPlaying;
-		public void Play() { isPlaying = true; Engine.Log("sound: " + name); }
-		public void Pause() { isPlaying = false; Engine.Log("paused: " + name); }
+		public void Play() => Engine.Log("sound: " + name);
+		public void Pause() => Engine.Log("paused: " + name);
 	}
 
 	public class ParticleSystem : Component
 	{
 		public float duration = 1;
 		public bool loop;
-		internal bool playing;
+		bool playing;
 		float startTime;
 
 		ParticleSystem[] Systems(bool withChildren) => withChildren ? GetComponentsInChildren<ParticleSystem>() : new[] { this };
-		public bool isPlaying => playing;
 
 		public void Play(bool withChildren = true)
 		{
@@ -159,7 +157,7 @@ namespace UnityEngine
 
 	public static class Time
 	{
-		public static float deltaTime, timeScale = 1, time, unscaledDeltaTime, unscaledTime;
+		public static float deltaTime, timeScale = 1, time, unscaledDeltaTime;
 	}
 
 	public enum KeyCode { Mouse0 = 323, Mouse1 = 324 }
