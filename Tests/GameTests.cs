@@ -85,7 +85,7 @@ public class GameTests
 			GameObject[] placed = Engine.Live().Where(c => c is Collider && c.transform.parent == null && c.transform.position.y <= 1 && Mathf.Abs(c.transform.position.x - 55) < 6).Select(c => c.gameObject).ToArray();
 			clearedAnObstacle |= placed.Any(g => g.tag == "Obstacle");
 			host.Do("wait 8");
-			Assert.True(pair.iceTop.position.x > 200);
+			Assert.InRange(pair.iceTop.position.x, ice[9] + 15, ice[9] + 25);
 			Assert.False(island1);
 			Assert.All(placed, g => Assert.False(g));
 		}

@@ -61,6 +61,8 @@ public class RunTests
 		Host host = Ride(Game());
 		Die(host);
 		Assert.Contains("GameOverPanel", host.Do("Gameplay.RewardCancelButtonEvent") + host.Do("wait 0.6"));
+		host.Do("wait 10");
+		GoogleMobileAd.OnRewardedVideoAdFailedToLoad(2);
 		Assert.Equal(7, PlayerPrefs.GetInt("coins"));
 
 		host = Ride(Game());

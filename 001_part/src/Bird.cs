@@ -22,6 +22,6 @@ public class Bird : MonoBehaviour
     {
 		// Negating the current Y angle mirrors the bird each time, so it faces the way it is about
 		// to move.
-		LeanTween.rotateY(gameObject, -transform.rotation.eulerAngles.y, 0.2f);
+		LeanTween.rotateY(gameObject, -transform.rotation.eulerAngles.y, rotateTime);
     }
 }

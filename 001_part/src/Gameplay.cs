@@ -303,6 +303,12 @@ public class Gameplay : MonoBehaviour
 
     void OnRewardedVideoFailedToLoad(int id)
     {
+        // After a cancel the run has already ended, so a load that fails later changes nothing.
+        if (isRewardedVideoCancelled)
+        {
+            return;
+        }
+
         AndroidMessage.Create("Can't load video", "Error " + id.ToString());
         rewardContinuePanel.blocksRaycasts = false;
         rewardContinuePanel.GetComponent<BaseMenu>().Hide();
@@ -336,6 +342,8 @@ public class Gameplay : MonoBehaviour
     public void RewardCancelButtonEvent()
     {
         isRewardedVideoCancelled = true;
+        // Stops the countdown, whose timeout would otherwise end the run a second time.
+        LeanTween.cancel(gameObject);
         rewardContinuePanel.blocksRaycasts = false;
         rewardContinuePanel.GetComponent<BaseMenu>().Hide();
         OnGameOver();

@@ -108,6 +108,8 @@ public class IslandGenerator : MonoBehaviour {
 				}
 				items.Clear();
 			}
+			foreach(Renderer rend in GetComponentsInChildren<Renderer>())
+				Destroy(rend.material);
 			
 			Destroy(gameObject);
 		}

@@ -26,6 +26,8 @@ public class ObstacleGenerator : MonoBehaviour {
 		for(int i = 0; i < maxIceObstacles; i++){
 			GameObject ice = Instantiate(iceObstaclePrefab) as GameObject;
 			ice.GetComponent<IceObstacle>().SetPositions(currentX);
+			if(i == maxIceObstacles - 1)
+				break;
 			float rightX = currentX + Random.Range(minXOffset, maxXOffset);
 			AddSmallObstacles(currentX, rightX);
 			currentX = rightX;
