@@ -59,7 +59,7 @@ public class IslandGenerator : MonoBehaviour {
 				case 1:
 //					instantiate obstacle
 					int randomObstacle = Random.Range(0, obstaclePrefabs.Length);
-					GameObject obstacle = Instantiate(obstaclePrefabs[randomObstacle], obstaclePoints[i].position, obstaclePrefabs[randomObstacle].transform.rotation) as GameObject;
+					GameObject obstacle = Instantiate(obstaclePrefabs[randomObstacle], obstaclePoints[i].position, obstaclePrefabs[randomObstacle].transform.rotation);
 					obstacle.transform.rotation = Quaternion.Euler(0, obstaclePrefabs[randomObstacle].transform.eulerAngles.y, getItemZRotation(i, randomObstacle));
 					obstacle.transform.localScale = Vector3.one * Random.Range(minObstacleScale, maxObstacleScale);
 					items.Add(obstacle);
@@ -67,7 +67,7 @@ public class IslandGenerator : MonoBehaviour {
 				case 2:
 //					instantiate bonus
 					int randomBonus = Random.Range(0, bonusPrefabs.Length);
-					GameObject bonus = Instantiate(bonusPrefabs[randomBonus], obstaclePoints[i].position + Vector3.up * bonusHeight, Quaternion.identity) as GameObject;
+					GameObject bonus = Instantiate(bonusPrefabs[randomBonus], obstaclePoints[i].position + Vector3.up * bonusHeight, Quaternion.identity);
 					items.Add(bonus);
 					
 					break;

@@ -41,7 +41,7 @@ public class MainMenu : BaseMenu
 		}
 
 		// Wide screens get a smaller reference resolution and a 20% larger background.
-		if((float)Screen.width / (float)Screen.height > 2)
+		if((float)Screen.width / Screen.height > 2)
         {
 			uiCanvas.referenceResolution = new Vector2(900, 600);
 			bgImage.localScale = Vector3.one * 1.2f;
@@ -75,8 +75,8 @@ public class MainMenu : BaseMenu
         {
             // Sends the saved best distance and the lifetime coins before opening the
             // leaderboards.
-            GooglePlayManager.Instance.SubmitScoreById(DISTANCE_LEADERBOARD_ID, (long)PlayerPrefs.GetInt("distance", 0), string.Empty);
-            GooglePlayManager.Instance.SubmitScoreById(COINS_LEADERBOARD_ID, (long)PlayerPrefs.GetInt("total_earned", 0), string.Empty);
+            GooglePlayManager.Instance.SubmitScoreById(DISTANCE_LEADERBOARD_ID, PlayerPrefs.GetInt("distance", 0), string.Empty);
+            GooglePlayManager.Instance.SubmitScoreById(COINS_LEADERBOARD_ID, PlayerPrefs.GetInt("total_earned", 0), string.Empty);
             GooglePlayManager.Instance.ShowLeaderBoardsUI();
         }
     }

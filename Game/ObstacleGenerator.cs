@@ -24,7 +24,7 @@ public class ObstacleGenerator : MonoBehaviour {
 
 		currentX = startX;
 		for(int i = 0; i < maxIceObstacles; i++){
-			GameObject ice = Instantiate(iceObstaclePrefab) as GameObject;
+			GameObject ice = Instantiate(iceObstaclePrefab);
 			ice.GetComponent<IceObstacle>().SetPositions(currentX);
 			if(i == maxIceObstacles - 1)
 				break;

@@ -19,7 +19,7 @@ public class ParallaxBackground : MonoBehaviour
         lastPlayerPositionX = player.position.x;
 
         // On screens wider than 2:1, both backgrounds grow by 10% so their edges are not seen.
-        if ((float)Screen.width / (float)Screen.height > 2)
+        if ((float)Screen.width / Screen.height > 2)
         {
             background1.transform.localScale *= 1.1f;
             background2.transform.localScale *= 1.1f;

@@ -90,7 +90,7 @@ public class PlayerController : MonoBehaviour {
 		if(hasMagnet){
 			// Only items on the "Bonus" layer are found. EnableMagnetize moves them off it, so
 			// each item is pulled once.
-			Collider[] colliders = Physics.OverlapSphere(transform.position, magnetRadius, LayerMask.GetMask(new string[]{"Bonus"}));
+			Collider[] colliders = Physics.OverlapSphere(transform.position, magnetRadius, LayerMask.GetMask("Bonus"));
 			foreach (Collider collider in colliders) {
 				PickUpItem item = collider.GetComponent<PickUpItem>();
 				if(item){
@@ -248,7 +248,7 @@ public class PlayerController : MonoBehaviour {
 	}
 
 	private void ShowPickUpEffect(GameObject prefab, Vector3 position){
-		GameObject effect = Instantiate(prefab, position, Quaternion.identity) as GameObject;
+		GameObject effect = Instantiate(prefab, position, Quaternion.identity);
 		// Removed after 2 seconds whether or not the effect has finished.
 		Destroy(effect, 2);
 	}

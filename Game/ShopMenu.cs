@@ -61,7 +61,7 @@ public class ShopMenu : BaseMenu {
 	/// key is separate from "skin", which holds the selected index.
 	/// </summary>
 	private bool isSkinUnlocked(int skinID){
-		return skinID == 0 || PlayerPrefs.GetInt("skin" + skinID + string.Empty, 0) == 1;
+		return skinID == 0 || PlayerPrefs.GetInt("skin" + skinID, 0) == 1;
 	}
 
 	private void ChangePurchasePanel(bool skinPurchased){
@@ -139,7 +139,7 @@ public class ShopMenu : BaseMenu {
 		// Checked before paying because Pay changes nothing when the balance is short.
 		if(Wallet.Instance.HasValue(skinPrices[currentSkinID])){
 			Wallet.Instance.Pay(skinPrices[currentSkinID]);
-			PlayerPrefs.SetInt("skin" + currentSkinID + string.Empty, 1);
+			PlayerPrefs.SetInt("skin" + currentSkinID, 1);
 			ChangePurchasePanel(true);
 			MenuSoundManager.Instance.PlaySound(MenuSoundManager.Instance.purchaseSound);
 		}else{
@@ -192,7 +192,7 @@ public class ShopMenu : BaseMenu {
 
     private void OnRewardedVideoFailedToLoad(int id)
     {
-        AndroidMessage.Create("Can\'t load video", "Error " + id);
+        AndroidMessage.Create("Can't load video", "Error " + id);
     }
 
     private void OnRewarded(string itemID, int value)
