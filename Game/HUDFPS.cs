@@ -31,8 +31,7 @@ public class HUDFPS : MonoBehaviour
             float fps = accum / frames;
             // The shown value is the mean of per-frame rates over the interval, not frames divided
             // by elapsed time.
-            string format = string.Format("{0:F2} FPS", fps);
-			text.text = format;
+			text.text = string.Format("{0:F2} FPS", fps);
 			timeleft = updateInterval;
 			accum = 0.0f;
 			frames = 0;

@@ -30,7 +30,7 @@ public class PickUpItem : MonoBehaviour {
 		if(magnetized && target != null){
 			LTDescr desc = LeanTween.descr(moveID);
 			if(desc != null)
-				LeanTween.descr(moveID).setTo(target.position);
+				desc.setTo(target.position);
 		}
 	}
 }
