@@ -18,16 +18,16 @@ public class IceObstacle : MonoBehaviour {
 	/// with offset 3 puts the bottom at y 2. Colliders are re-enabled because the pair is reused.
 	/// </summary>
 	public void SetPositions(float x){
-		Vector3 ivpos = iceTop.position;
-		ivpos.x = x;
-		ivpos.y = Random.Range(iceTopMinY, iceTopMaxY);
-		iceTop.position = ivpos;
+		Vector3 topPos = iceTop.position;
+		topPos.x = x;
+		topPos.y = Random.Range(iceTopMinY, iceTopMaxY);
+		iceTop.position = topPos;
 
-		Vector3 ibpos = iceBottom.position;
-		ibpos.x = x - .2f;
+		Vector3 bottomPos = iceBottom.position;
+		bottomPos.x = x - .2f;
 		float rangeY = Random.Range(minOffsetY, maxOffsetY);
-		ibpos.y = ivpos.y - rangeY;
-		iceBottom.position = ibpos;
+		bottomPos.y = topPos.y - rangeY;
+		iceBottom.position = bottomPos;
 
 		iceTop.GetComponentInChildren<Collider>().enabled = true;
 		iceBottom.GetComponentInChildren<Collider>().enabled = true;

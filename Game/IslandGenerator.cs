@@ -29,13 +29,13 @@ public class IslandGenerator : MonoBehaviour {
 	/// yaw is positive, e.g. yaw 180 at index 0 gives -5. Middle points get 0.
 	/// </summary>
 	private float getItemZRotation(int index, int obstacleID){
-		int vect = 1;
+		int sign = 1;
 		if (obstaclePrefabs [obstacleID].transform.eulerAngles.y > 0)
-			vect = -1;
+			sign = -1;
 		if (index == 0)
-			return 5 * vect;
+			return 5 * sign;
 		if (index == obstaclePoints.Length - 1)
-			return -5 * vect;
+			return -5 * sign;
 		return 0;
 	}
 
@@ -103,8 +103,8 @@ public class IslandGenerator : MonoBehaviour {
 		// it was ever seen.
 		if(isVisible){
 			if(items.Count > 0){
-				foreach(GameObject prefab in items) {
-					Destroy(prefab);
+				foreach(GameObject item in items) {
+					Destroy(item);
 				}
 				items.Clear();
 			}

@@ -6,7 +6,7 @@ public class PickUpItem : MonoBehaviour {
 	protected bool magnetized = false;
 	protected Transform target;
 	private int moveID;
-	private float moveSpeed = .5f;
+	private float moveTime = .5f;
 	// Use this for initialization
 	void Start () {
 	}
@@ -19,7 +19,7 @@ public class PickUpItem : MonoBehaviour {
 		target = player;
 		magnetized = true;
 		gameObject.layer = LayerMask.NameToLayer("Default");
-		moveID = LeanTween.move(gameObject, target.position, moveSpeed).id;
+		moveID = LeanTween.move(gameObject, target.position, moveTime).id;
 	}
 
 	/// <summary>
